@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Collections.Generic;
+
+using Patch.Helpers;
+
+namespace Patch
+{
+  public partial class Actions
+  {
+    private static string installFolder;
+    private static string displayVersion;
+    private static string agentVersion;
+    private static string abyTrackDriver;
+    private static string aipTrackDriver;
+    private static string aip2Driver;
+    private static string vmsDriver;
+    private static ResourceDictionary dict;
+    private static List<string> deleteFiles;
+    private static List<string> deleteFolders;
+    private static bool isWin64 = true;
+
+    /// <summary>
+    /// Loads the registry values and the service file version into the static fields that every
+    /// other action reads, so it must run before any of them.
+    /// </summary>
+    public static void init()
+    {
+      PatchLog.Log("Execute Action initialization");
+
+      installFolder = RegistryHelper.ReadKeyValue(@"SOFTWARE\Melnonia\ActiveImage Protector", "InstallLocation");
+      displayVersion = RegistryHelper.ReadKeyValue(@"SOFTWARE\Melnonia\ActiveImage Protector", "DisplayVersion");
+      abyTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AbyTrackDriverRegistry, "Type");
+      aipTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AipTrackDriverRegistry, "Type");
+      aip2Driver = RegistryHelper.ReadKeyValue(Constants.Constant.Aip2DriverRegistry, "Type");
+      vmsDriver = RegistryHelper.ReadKeyValue(Constants.Constant.VMSDirverRegistry, "Type");
+      dict = Localization.GetResourceDict();
+      // IntPtr.Size is 8 only in a 64-bit process, so a 32-bit build on 64-bit Windows sets this
+      // to false.
+      isWin64 = (IntPtr.Size == 8);
+
+      string agentName = "AipService.exe";
+      if (!String.IsNullOrEmpty(agentName) && !String.IsNullOrEmpty(installFolder))
+      {
+        string agentFile = string.Format("{0}\\{1}", installFolder, agentName);
+        if (!File.Exists(agentFile))
+        {
+          PatchLog.Log(string.Format("The product agent file {0} is not exsit", agentFile));
+        }
+        else
+        {
+          FileVersion fv = new FileVersion(agentFile);
+          agentVersion = fv.GetFileVersion();
+          if (agentVersion.Length < 7)
+          {
+            System.Diagnostics.FileVersionInfo f = System.Diagnostics.FileVersionInfo.GetVersionInfo(agentFile);
+            agentVersion = f.FileVersion;
+            if (agentVersion.Length < 7)
+            {
+              agentVersion = f.ProductVersion;
+            }
+          }
+        }
+      }
+
+      // These lists are rebuilt on each init, so RestoreDeleteFiles only undoes moves made in this
+      // run.
+      deleteFiles = new List<string>();
+      deleteFolders = new List<string>();
+
+      TmpFilesHelper.SetProduct("ActiveImage Protector 2022", installFolder);
+      // Clears temp leftovers before any action copies or extracts into the temp folder.
+      TmpFilesHelper.DeleteTmpDir();
+    }
+  }
+}

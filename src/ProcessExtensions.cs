@@ -1,0 +1,51 @@
+using System.Diagnostics;
+
+namespace Patch
+{
+    public static class ProcessExtensions
+    {
+
+        /// <summary>
+        /// Performance counter instances share a process name and are told apart by a "#n" suffix,
+        /// so each one is checked until its process ID matches.
+        /// </summary>
+        private static string FindIndexedProcessName(int pid)
+        {
+            var processName = Process.GetProcessById(pid).ProcessName;
+            var processesByName = Process.GetProcessesByName(processName);
+            string processIndexdName = null;
+
+            for (var index = 0; index < processesByName.Length; index++)
+            {
+                processIndexdName = index == 0 ? processName : processName + "#" + index;
+                var processId = new PerformanceCounter("Process",
+                    "ID Process", processIndexdName);
+                if ((int)processId.NextValue() == pid)
+                {
+                    return processIndexdName;
+                }
+            }
+
+            // If no instance matches, the last name tried is returned, which may belong to another
+            // process.
+            return processIndexdName;
+        }
+
+
+        private static Process FindPidFromIndexedProcessName(string indexedProcessName)
+        {
+            var parentId = new PerformanceCounter("Process",
+                "Creating Process ID", indexedProcessName);
+            // The counter returns a float, truncated to the parent process ID; GetProcessById
+            // throws if the parent has already exited.
+            return Process.GetProcessById((int)parentId.NextValue());
+        }
+
+
+        public static Process Parent(this Process process)
+        {
+            return FindPidFromIndexedProcessName(FindIndexedProcessName(process.Id));
+        }
+
+    }
+}
