@@ -1,0 +1,1 @@
+Write-Output "pre.ps1: no command to run before the files are replaced."
