@@ -215,8 +215,8 @@ namespace Patch
         // patch version has already installed
         string hisVersion = IniHelper.GetValue(Constant.PatchIniHistorySection, Constant.PatchVersion, "", iniFile);
 
-        // Substring search over the ";"-joined history that SetPatchVersion writes.
-        if (hisVersion.Contains(_PatchVersion))
+        // Whole entries of the ";"-joined history that SetPatchVersion writes.
+        if (new List<string>(hisVersion.Split(';')).Contains(_PatchVersion))
         {
           string message = string.Format(dict["PatchAlreadyAppliedMsg"].ToString());
           MessageBox.Show(message);

@@ -31,9 +31,8 @@ namespace Patch
         PatchLog.Log(exceptionMessage);
         SuccessFailureHelper.WriteResult(SuccessFailureHelper.PRE_INSTALL_CMD_ERROR_CODE, exceptionMessage);
 
-        // Unlike the actions that change files, this throws a plain Exception, not
-        // RequireRestoreException.
-        throw new Exception(exceptionMessage);
+        // The delete list has been moved away by now, so those files must be put back.
+        throw new RequireOnlyDelException(exceptionMessage);
       }
       return ActionResult.Success;
     }

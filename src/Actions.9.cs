@@ -52,8 +52,8 @@ namespace Patch
       bool ret = false;
       try
       {
-        // An empty registry Type value sets the matching "no" flag passed to
-        // InstallUpgradeDrivers.
+        // An empty registry Type value sets the matching "no" flag; InstallUpgradeDrivers takes
+        // each driver's "exists" flag, in its own order.
         bool noAbyTrackDriver = String.IsNullOrEmpty(abyTrackDriver);
         bool noAip2Driver = String.IsNullOrEmpty(aip2Driver);
         bool noAipTrackDriver = String.IsNullOrEmpty(aipTrackDriver);
@@ -61,7 +61,7 @@ namespace Patch
 
         string productRegistryPath = @"SOFTWARE\Melnonia\ActiveImage Protector";
         PatchLog.Log("Execute Action InstallUpgradeDriver");
-        ret = Drivers.InstallUpgradeDrivers(productRegistryPath, isWin64, noAbyTrackDriver, noAip2Driver, noAipTrackDriver, noVmsDriver);
+        ret = Drivers.InstallUpgradeDrivers(productRegistryPath, isWin64, !noAbyTrackDriver, !noAipTrackDriver, !noAip2Driver, !noVmsDriver);
       }
       catch (Exception e)
       {

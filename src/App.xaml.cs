@@ -72,20 +72,16 @@ namespace Patch
     {
       AipLogHelper.LogWithTime("The patch parsing extra args: [" + String.Join(" ", e.Args) + "]");
       int cmdArgsCount = e.Args.Length;
-      // Scanning stops at the first recognised argument, so with the silent argument first, a
-      // later language argument is ignored.
       for (int i = 0; i < cmdArgsCount; i++)
       {
         if (e.Args[i].Equals(CommandArg.Silent, StringComparison.CurrentCultureIgnoreCase))
         {
           CommandValue.SilentMode = true;
-          return;
         }
         else if (e.Args[i].StartsWith(CommandArg.Language, StringComparison.InvariantCultureIgnoreCase))
         {
           // Splitting into at most two pieces keeps any further "=" in the value.
           CommandValue.Language = e.Args[i].Split(new char[] { '=' }, 2)[1];
-          return;
         }
       }
     }

@@ -154,8 +154,7 @@ namespace Patch.Helpers
         }
 
         /// <summary>
-        /// Any exception is logged and swallowed, so the caller never learns that the script
-        /// failed.
+        /// Any exception is logged and rethrown, so the caller learns that the script failed.
         /// </summary>
         private static void RunPSFile(string filename, string cwd=null)
         {
@@ -191,6 +190,7 @@ namespace Patch.Helpers
             catch (Exception e)
             {
                 PatchLog.Log(e.ToString());
+                throw;
             }
         }
     }
