@@ -6,15 +6,8 @@ using Xunit;
 
 namespace Patch.Tests
 {
-    public class DriversTests : IDisposable
+    public class DriversTests : TempFolderTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "PatchTests." + Guid.NewGuid());
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
-        }
-
         [Fact]
         public void ExtractDriverZipUnpacksBesideTheZipWithSubfolders()
         {

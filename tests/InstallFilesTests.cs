@@ -5,15 +5,8 @@ using Xunit;
 
 namespace Patch.Tests
 {
-    public class InstallFilesTests : IDisposable
+    public class InstallFilesTests : TempFolderTest
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "PatchTests." + Guid.NewGuid());
-
-        public void Dispose()
-        {
-            Directory.Delete(root, true);
-        }
-
         private void Write(string dir, string relative, string text)
         {
             string file = Path.Combine(root, dir, relative);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Patch.Tests
 {
-    public class ResourcesTests
+    public class ResourcesTests : TempFolderTest
     {
         private static readonly Assembly PatchAssembly = typeof(InstallFiles).Assembly;
 
@@ -22,23 +22,15 @@ namespace Patch.Tests
             Assert.NotNull(wpfResources.GetStream("resources/others/pre.ps1"));
             Assert.NotNull(wpfResources.GetStream("resources/others/post.ps1"));
 
-            string root = Path.Combine(Path.GetTempPath(), "PatchTests." + Guid.NewGuid());
-            try
+            Directory.CreateDirectory(root);
+            string zip = Path.Combine(root, "patch.zip");
+            using (Stream stream = wpfResources.GetStream("resources/others/patch.zip"))
+            using (FileStream file = File.Create(zip))
             {
-                Directory.CreateDirectory(root);
-                string zip = Path.Combine(root, "patch.zip");
-                using (Stream stream = wpfResources.GetStream("resources/others/patch.zip"))
-                using (FileStream file = File.Create(zip))
-                {
-                    stream.CopyTo(file);
-                }
-                string extracted = Drivers.ExtractDriverZip(zip);
-                Assert.NotEmpty(Directory.GetFiles(extracted));
+                stream.CopyTo(file);
             }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
+            string extracted = Drivers.ExtractDriverZip(zip);
+            Assert.NotEmpty(Directory.GetFiles(extracted));
 
             byte[] sharpZipLib = (byte[])new ResourceManager("Patch.Properties.Resources", PatchAssembly).GetObject("ICSharpCode_SharpZipLib");
             Assert.Equal("ICSharpCode.SharpZipLib", Assembly.Load(sharpZipLib).GetName().Name);
