@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Patch;
 using Patch.Constants;
@@ -8,31 +7,20 @@ using Xunit;
 
 namespace Patch.Tests
 {
-    public class LogTests
+    public class LogTests : TempFolderTest
     {
         [Fact]
         public void PatchLogAppendsTimeStampedLinesAndSurvivesAnUnwritableLog()
         {
-            string logFile = Path.GetTempFileName();
-            string saved = Constant.LogFileLocation;
-            try
-            {
-                Constant.LogFileLocation = logFile;
-                PatchLog.Log("first line");
-                PatchLog.Log("second line");
-                string[] lines = File.ReadAllLines(logFile);
-                Assert.Equal(2, lines.Length);
-                Assert.EndsWith(": first line", lines[0]);
-                Assert.EndsWith(": second line", lines[1]);
+            PatchLog.Log("first line");
+            PatchLog.Log("second line");
+            string[] lines = File.ReadAllLines(Constant.LogFileLocation);
+            Assert.Equal(2, lines.Length);
+            Assert.EndsWith(": first line", lines[0]);
+            Assert.EndsWith(": second line", lines[1]);
 
-                Constant.LogFileLocation = Path.Combine(logFile + ".missing", "log.txt");
-                PatchLog.Log("not written");
-            }
-            finally
-            {
-                Constant.LogFileLocation = saved;
-                File.Delete(logFile);
-            }
+            Constant.LogFileLocation = Path.Combine(root, "missing", "log.txt");
+            PatchLog.Log("not written");
         }
     }
 }

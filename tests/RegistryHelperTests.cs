@@ -1,21 +1,16 @@
 using System;
-using System.IO;
 using Microsoft.Win32;
-using Patch.Constants;
 using Patch.Helpers;
 using Xunit;
 
 namespace Patch.Tests
 {
-    public class RegistryHelperTests
+    public class RegistryHelperTests : TempFolderTest
     {
         [Fact]
         public void ReadKeyValueGivesTheValueOrEmptyForAMissingKeyOrValue()
         {
             string keyPath = @"SOFTWARE\PatchTests." + Guid.NewGuid().ToString("N");
-            string logFile = Path.GetTempFileName();
-            string saved = Constant.LogFileLocation;
-            Constant.LogFileLocation = logFile;
             try
             {
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyPath))
@@ -30,8 +25,6 @@ namespace Patch.Tests
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(keyPath, false);
-                Constant.LogFileLocation = saved;
-                File.Delete(logFile);
             }
         }
     }

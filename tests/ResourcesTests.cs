@@ -22,7 +22,6 @@ namespace Patch.Tests
             Assert.NotNull(wpfResources.GetStream("resources/others/pre.ps1"));
             Assert.NotNull(wpfResources.GetStream("resources/others/post.ps1"));
 
-            Directory.CreateDirectory(root);
             string zip = Path.Combine(root, "patch.zip");
             using (Stream stream = wpfResources.GetStream("resources/others/patch.zip"))
             using (FileStream file = File.Create(zip))
