@@ -51,6 +51,7 @@ namespace Patch
               // does not try to bring them back.
               if (File.Exists(srcFile))
               {
+                Directory.CreateDirectory(Path.GetDirectoryName(toFile));
                 File.Move(srcFile, toFile);
                 // Only moves that succeeded are recorded, and RestoreDeleteFiles moves back
                 // exactly these.
@@ -73,6 +74,7 @@ namespace Patch
             {
               if (Directory.Exists(srcFolder))
               {
+                Directory.CreateDirectory(Path.GetDirectoryName(toFolder));
                 Directory.Move(srcFolder, toFolder);
                 deleteFolders.Add(folder);
               }

@@ -36,9 +36,8 @@ namespace Patch
       aip2Driver = RegistryHelper.ReadKeyValue(Constants.Constant.Aip2DriverRegistry, "Type");
       vmsDriver = RegistryHelper.ReadKeyValue(Constants.Constant.VMSDirverRegistry, "Type");
       dict = Localization.GetResourceDict();
-      // IntPtr.Size is 8 only in a 64-bit process, so a 32-bit build on 64-bit Windows sets this
-      // to false.
-      isWin64 = (IntPtr.Size == 8);
+      // The drivers follow Windows' architecture, not this process's.
+      isWin64 = Environment.Is64BitOperatingSystem;
 
       string agentName = "AipService.exe";
       if (!String.IsNullOrEmpty(agentName) && !String.IsNullOrEmpty(installFolder))
