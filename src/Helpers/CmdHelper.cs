@@ -39,6 +39,9 @@ namespace Patch.Helpers
                 ps.StartInfo.WorkingDirectory = cwd;
 
                 ps.Start();
+                // Both outputs are drained, so cmd never blocks on a full pipe.
+                ps.BeginOutputReadLine();
+                ps.BeginErrorReadLine();
                 ps.StandardInput.WriteLine(cmdStr);
                 // Both lines stay buffered until AutoFlush is set below; setting it flushes them
                 // to cmd.
@@ -51,8 +54,8 @@ namespace Patch.Helpers
         }
 
         /// <summary>
-        /// Stdout is read to the end before WaitForExit, so the child cannot block on a full output
-        /// pipe. Stderr is not logged.
+        /// Stdout is read to the end before WaitForExit and stderr is drained alongside, so the child
+        /// cannot block on a full output pipe. Stderr is not logged.
         /// </summary>
         public static void RunCmdOutputToLog(string cmdStr, string cwd=null)
         {
@@ -67,6 +70,7 @@ namespace Patch.Helpers
                 ps.StartInfo.WorkingDirectory = cwd;
 
                 ps.Start();
+                ps.BeginErrorReadLine();
                 ps.StandardInput.WriteLine(cmdStr);
                 ps.StandardInput.WriteLine("exit");
 
@@ -134,13 +138,13 @@ namespace Patch.Helpers
 
         public static void ShutdownPC()
         {
-            string cmd = string.Format("shutdown /t 0");
+            string cmd = string.Format("shutdown /s /t 0");
             RunCmd(cmd);
         }
 
         public static void ShutdownPCAfterSeconds(int seconds)
         {
-            string cmd = string.Format("shutdown /t {0}", seconds);
+            string cmd = string.Format("shutdown /s /t {0}", seconds);
             RunCmd(cmd);
         }
 
@@ -154,36 +158,44 @@ namespace Patch.Helpers
         }
 
         /// <summary>
-        /// Any exception is logged and rethrown, so the caller learns that the script failed.
+        /// Any exception, or an error the script writes, is logged and rethrown, so the caller
+        /// learns that the script failed.
         /// </summary>
         private static void RunPSFile(string filename, string cwd=null)
         {
             try
             {
-                PowerShell ps = PowerShell.Create();
-
-                // The policy change applies to this process only and leaves the machine setting
-                // untouched.
-                ps.AddScript("Set-ExecutionPolicy -ExecutionPolicy Unrestricted -Scope Process");
-                if (!string.IsNullOrEmpty(cwd))
+                using (PowerShell ps = PowerShell.Create())
                 {
-                    // Inside single quotes PowerShell reads '' as a literal quote, so paths
-                    // containing apostrophes stay intact.
-                    ps.AddScript("Set-Location '" + cwd.Replace("'", "''") + "'");
-                }
-                // The call operator & runs the script path, and a null filename becomes an empty
-                // path.
-                ps.AddScript("& '" + (filename ?? string.Empty).Replace("'", "''") + "'");
-
-                // invoke execution on the pipeline
-                foreach (PSObject results in ps.Invoke())
-                {
-                    // Each output object is logged as its ToString text, and empty strings are
-                    // dropped.
-                    string output = results.ToString();
-                    if(!string.IsNullOrEmpty(output))
+                    // The policy change applies to this process only and leaves the machine setting
+                    // untouched.
+                    ps.AddScript("Set-ExecutionPolicy -ExecutionPolicy Unrestricted -Scope Process");
+                    if (!string.IsNullOrEmpty(cwd))
                     {
-                        PatchLog.Log(output);
+                        // Inside single quotes PowerShell reads '' as a literal quote, so paths
+                        // containing apostrophes stay intact.
+                        ps.AddScript("Set-Location '" + cwd.Replace("'", "''") + "'");
+                    }
+                    // The call operator & runs the script path, and a null filename becomes an empty
+                    // path.
+                    ps.AddScript("& '" + (filename ?? string.Empty).Replace("'", "''") + "'");
+
+                    // invoke execution on the pipeline
+                    foreach (PSObject results in ps.Invoke())
+                    {
+                        // Each output object is logged as its ToString text, and empty strings are
+                        // dropped.
+                        string output = results.ToString();
+                        if(!string.IsNullOrEmpty(output))
+                        {
+                            PatchLog.Log(output);
+                        }
+                    }
+
+                    // Errors the script writes without throwing fail it as well.
+                    if (ps.HadErrors)
+                    {
+                        throw new Exception(string.Join(Environment.NewLine, ps.Streams.Error));
                     }
                 }
             }
