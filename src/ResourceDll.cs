@@ -31,9 +31,9 @@ namespace Patch
             // Properties.Resources.
             var nameSpace = Assembly.GetEntryAssembly().GetTypes()[0].Namespace; //get the name of EntryType
 
-            // Throws if no embedded resource has that name, because a null cast to byte[] reaches
-            // Assembly.Load.
-            return Assembly.Load((byte[])new ResourceManager(nameSpace + ".Properties.Resources", Assembly.GetExecutingAssembly()).GetObject(assembyName));
+            // An assembly that is not embedded is left to the runtime's other probing.
+            byte[] assemblyBytes = (byte[])new ResourceManager(nameSpace + ".Properties.Resources", Assembly.GetExecutingAssembly()).GetObject(assembyName);
+            return assemblyBytes == null ? null : Assembly.Load(assemblyBytes);
 
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Patch.Helpers
 {
@@ -17,6 +18,7 @@ namespace Patch.Helpers
 
         // define delegate function
         // int InstallMelnoniaDriver(wchar_t* lpDriverName, wchar_t* lpDriverDirectory, long dwDriverVersion, long dwInstallType)
+        [UnmanagedFunctionPointer(CallingConvention.Winapi, CharSet = CharSet.Unicode)]
         private delegate Int32 InstallMelnoniaDriverDelegate(
             string lpDriverName,
             string lpDriverDirectory,
@@ -25,18 +27,21 @@ namespace Patch.Helpers
             );
 
         // int InstallMiniCBFSFltDriver(wchar_t* lpwDriverDirectory, long dwBootImageType)
+        [UnmanagedFunctionPointer(CallingConvention.Winapi, CharSet = CharSet.Unicode)]
         private delegate Int32 InstallMiniCBFSFltDriverDelegate(
             string lpwDriverDirectory,
             long dwDriverVersion
             );
 
         // int UnInstallMelnoniaDriver(wchar_t* lpDriverDirectory, wchar_t* lpDriverName)
+        [UnmanagedFunctionPointer(CallingConvention.Winapi, CharSet = CharSet.Unicode)]
         private delegate Int32 UnInstallMelnoniaDriverDelegate(
             string lpDriverDirectory,
             string lpDriverName
             );
 
         // 	int UnInstallMiniCBFSFltDriver(wchar_t* lpwDriverDirectory, bool bIsUninstall)
+        [UnmanagedFunctionPointer(CallingConvention.Winapi, CharSet = CharSet.Unicode)]
         private delegate Int32 UnInstallMiniCBFSFltDriverDelegate(
             string lpwDriverDirectory,
             bool bIsUninstall
