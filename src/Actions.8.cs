@@ -41,7 +41,7 @@ namespace Patch
     // if any action to installation action failed, restore the patch files and updated configuration
     public static ActionResult RestoreFiles()
     {
-      // Errors are swallowed and Success is always returned, so this restore never throws.
+      // Errors are logged and Success is always returned, so this restore never throws.
       PatchLog.Log("Execute Action RestoreFiles");
       try
       {
@@ -50,8 +50,9 @@ namespace Patch
         PatchLog.Log("Execute Action RestoreFiles: Restore files from " + tmpBackupPath);
         InstallFiles.Restore(tmpCopiesPath, tmpBackupPath, installFolder);
       }
-      catch
+      catch (Exception e)
       {
+        PatchLog.Log("Execute Action RestoreFiles Failed: " + e.Message);
       }
       return ActionResult.Success;
     }
@@ -72,11 +73,19 @@ namespace Patch
           string toFile = Path.Combine(installFolder, file);
 
           // Path.Combine(backupPath, file) must exists
-          if (File.Exists(toFile))
+          try
           {
-            File.Delete(toFile);
+            if (File.Exists(toFile))
+            {
+              File.Delete(toFile);
+            }
+            File.Move(srcFile, toFile);
           }
-          File.Move(srcFile, toFile);
+          catch (Exception e)
+          {
+            // The others are still moved back.
+            PatchLog.Log(string.Format("Execute Action RestoreDeleteFiles: the file {0} can't be moved back, {1}", file, e.Message));
+          }
         }
 
         foreach (string folder in deleteFolders)
@@ -86,11 +95,18 @@ namespace Patch
 
           // Directory.Move also fails on an existing destination, so that folder is removed
           // recursively first.
-          if (Directory.Exists(toFolder))
+          try
           {
-            Directory.Delete(toFolder, true);
+            if (Directory.Exists(toFolder))
+            {
+              Directory.Delete(toFolder, true);
+            }
+            Directory.Move(srcFolder, toFolder);
           }
-          Directory.Move(srcFolder, toFolder);
+          catch (Exception e)
+          {
+            PatchLog.Log(string.Format("Execute Action RestoreDeleteFiles: the folder {0} can't be moved back, {1}", folder, e.Message));
+          }
         }
       }
       catch (Exception e)

@@ -134,13 +134,15 @@ namespace Patch
             try
             {
 
-                RegistryKey productKey = Registry.LocalMachine.OpenSubKey(productRegistry, true);
-                if (productKey != null)
+                using (RegistryKey productKey = Registry.LocalMachine.OpenSubKey(productRegistry, true))
                 {
-                    object registryValue = productKey.GetValue(driverKey);
-                    if (registryValue != null && !string.IsNullOrEmpty(registryValue.ToString()))
+                    if (productKey != null)
                     {
-                        productKey.SetValue(driverKey, "1");
+                        object registryValue = productKey.GetValue(driverKey);
+                        if (registryValue != null && !string.IsNullOrEmpty(registryValue.ToString()))
+                        {
+                            productKey.SetValue(driverKey, "1");
+                        }
                     }
                 }
 

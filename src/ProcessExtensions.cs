@@ -18,11 +18,13 @@ namespace Patch
             for (var index = 0; index < processesByName.Length; index++)
             {
                 processIndexdName = index == 0 ? processName : processName + "#" + index;
-                var processId = new PerformanceCounter("Process",
-                    "ID Process", processIndexdName);
-                if ((int)processId.NextValue() == pid)
+                using (var processId = new PerformanceCounter("Process",
+                    "ID Process", processIndexdName))
                 {
-                    return processIndexdName;
+                    if ((int)processId.NextValue() == pid)
+                    {
+                        return processIndexdName;
+                    }
                 }
             }
 
@@ -34,11 +36,13 @@ namespace Patch
 
         private static Process FindPidFromIndexedProcessName(string indexedProcessName)
         {
-            var parentId = new PerformanceCounter("Process",
-                "Creating Process ID", indexedProcessName);
-            // The counter returns a float, truncated to the parent process ID; GetProcessById
-            // throws if the parent has already exited.
-            return Process.GetProcessById((int)parentId.NextValue());
+            using (var parentId = new PerformanceCounter("Process",
+                "Creating Process ID", indexedProcessName))
+            {
+                // The counter returns a float, truncated to the parent process ID; GetProcessById
+                // throws if the parent has already exited.
+                return Process.GetProcessById((int)parentId.NextValue());
+            }
         }
 
 

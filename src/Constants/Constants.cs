@@ -16,13 +16,10 @@ namespace Patch.Constants
     {
         public static string LogFileLocation = "C:\\Windows\\aipinstalllog.log";
 
-        /// <summary>
-        /// These paths name ControlSet001 directly rather than CurrentControlSet.
-        /// </summary>
-        public static string AbyTrackDriverRegistry = "SYSTEM\\ControlSet001\\Services\\AbyTrack";
-        public static string Aip2DriverRegistry = "SYSTEM\\ControlSet001\\Services\\aip2";
-        public static string AipTrackDriverRegistry = "SYSTEM\\ControlSet001\\Services\\AipTrack";
-        public static string VMSDirverRegistry = "SYSTEM\\ControlSet001\\Services\\vstor2-mntapi20-shared";
+        public static string AbyTrackDriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\AbyTrack";
+        public static string Aip2DriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\aip2";
+        public static string AipTrackDriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\AipTrack";
+        public static string VMSDirverRegistry = "SYSTEM\\CurrentControlSet\\Services\\vstor2-mntapi20-shared";
 
         // for temp file
         public static string TmpDirName = "Patch.Tmp";

@@ -29,6 +29,7 @@ namespace Patch.Helpers
         public void Free()
         {
             FreeLibrary(hLib);
+            hLib = IntPtr.Zero;
         }
 
         /// <summary>

@@ -14,17 +14,19 @@ namespace Patch.Helpers
             string result = "";
             try
             {
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(registryPath, true);
-                if (key != null)
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(registryPath, true))
                 {
-                    // A missing value comes back as null, so ToString throws, and the catch logs
-                    // the error and returns "".
-                    result = key.GetValue(readKey).ToString();
-                    PatchLog.Log(string.Format("Read registry \"{0}\" key \"{1}\" result: {2}", registryPath, readKey, result));
-                }
-                else
-                {
-                    PatchLog.Log(string.Format("Read registry \"{0}\" for key \"{1}\" not exist", registryPath, readKey));
+                    if (key != null)
+                    {
+                        // A missing value comes back as null, so ToString throws, and the catch logs
+                        // the error and returns "".
+                        result = key.GetValue(readKey).ToString();
+                        PatchLog.Log(string.Format("Read registry \"{0}\" key \"{1}\" result: {2}", registryPath, readKey, result));
+                    }
+                    else
+                    {
+                        PatchLog.Log(string.Format("Read registry \"{0}\" for key \"{1}\" not exist", registryPath, readKey));
+                    }
                 }
             }
             catch (Exception e)
