@@ -21,7 +21,7 @@ namespace Patch
       string notInstallMsg = dict["ProductNotInstalledMsg"].ToString();
       if (String.IsNullOrEmpty(displayVersion))
       {
-        string message = string.Format(notInstallMsg, "ActiveImage Protector 2022");
+        string message = string.Format(notInstallMsg, BuildArgument.ProductName);
         PatchLog.Log(message);
         MessageBox.Show(message);
 
@@ -36,18 +36,14 @@ namespace Patch
     public static ActionResult CheckProductVersion()
     {
       PatchLog.Log("Execute Action CheckProductVersion");
-      // Equal bounds accept only this exact build. An empty string disables that bound.
-      string _MaxProductVersion = "7.8.2.10540";
-      string _MinProductVersion = "7.8.2.10540";
-      string _productDisplayVersion = displayVersion;
-
       string versionOutRange = dict["ProductVersionOutRangeMsg"].ToString();
       string versionSmall = dict["ProductVersionSmallMsg"].ToString();
       string versionLarge = dict["ProductVersionLargeMsg"].ToString();
       string versionEqual = dict["ProductVersionMatchMsg"].ToString();
 
-      bool hasMaxVersion = _MaxProductVersion != "";
-      bool hasMinVersion = _MinProductVersion != "";
+      // Equal bounds accept only this exact build. An empty string disables that bound.
+      bool hasMaxVersion = BuildArgument.ProductMaxVersion != "";
+      bool hasMinVersion = BuildArgument.ProductMinVersion != "";
 
       if (!hasMaxVersion && !hasMinVersion)
       {
@@ -55,11 +51,11 @@ namespace Patch
       }
 
       // A missing bound becomes a value that cannot restrict the range.
-      string[] maxProductVersionArray = hasMaxVersion ? _MaxProductVersion.Split('.') : "9999.99.99.99".Split('.');
-      string[] minProductVersionArray = hasMinVersion ? _MinProductVersion.Split('.') : "0.0.0.0".Split('.');
+      string[] maxProductVersionArray = hasMaxVersion ? BuildArgument.ProductMaxVersion.Split('.') : "9999.99.99.99".Split('.');
+      string[] minProductVersionArray = hasMinVersion ? BuildArgument.ProductMinVersion.Split('.') : "0.0.0.0".Split('.');
       // The loop reads parts 0 to 3 of each array, so every version needs at least four
       // dot-separated parts. Any extra parts are ignored.
-      string[] productDisplayVersionArray = _productDisplayVersion.Split('.');
+      string[] productDisplayVersionArray = displayVersion.Split('.');
 
       int len;
       // Each part is left-padded with zeros to the widest of the three so that string order
@@ -88,20 +84,20 @@ namespace Patch
       {
         if (maxVersion == minVersion)
         {
-          message = string.Format(versionEqual, _MaxProductVersion);
+          message = string.Format(versionEqual, BuildArgument.ProductMaxVersion);
         }
         else
         {
-          message = string.Format(versionOutRange, _MinProductVersion, _MaxProductVersion);
+          message = string.Format(versionOutRange, BuildArgument.ProductMinVersion, BuildArgument.ProductMaxVersion);
         }
       }
       else if (hasMaxVersion)
       {
-        message = string.Format(versionSmall, _MaxProductVersion);
+        message = string.Format(versionSmall, BuildArgument.ProductMaxVersion);
       }
       else if (hasMinVersion)
       {
-        message = string.Format(versionLarge, _MinProductVersion);
+        message = string.Format(versionLarge, BuildArgument.ProductMinVersion);
       }
 
       PatchLog.Log(message);
@@ -128,24 +124,21 @@ namespace Patch
         return ActionResult.Success;
       }
 
-      string _MaxAgentVersion = "7.8.2.10540";
-      string _MinAgentVersion = "7.8.2.10540";
-
       string versionOutRange = dict["AgentVersionOutRangeMsg"].ToString();
       string versionSmall = dict["AgentVersionSmallMsg"].ToString();
       string versionLarge = dict["AgentVersionLargeMsg"].ToString();
       string versionEqual = dict["AgentVersionMatchMsg"].ToString();
 
-      bool hasMaxVersion = _MaxAgentVersion != "";
-      bool hasMinVersion = _MinAgentVersion != "";
+      bool hasMaxVersion = BuildArgument.AgentMaxVersion != "";
+      bool hasMinVersion = BuildArgument.AgentMinVersion != "";
 
       if (!hasMaxVersion && !hasMinVersion)
       {
         return ActionResult.Success;
       }
 
-      string[] maxAgentVersionArray = hasMaxVersion ? _MaxAgentVersion.Split('.') : "9999.99.99.99".Split('.');
-      string[] minAgentVersionArray = hasMinVersion ? _MinAgentVersion.Split('.') : "0.0.0.0".Split('.');
+      string[] maxAgentVersionArray = hasMaxVersion ? BuildArgument.AgentMaxVersion.Split('.') : "9999.99.99.99".Split('.');
+      string[] minAgentVersionArray = hasMinVersion ? BuildArgument.AgentMinVersion.Split('.') : "0.0.0.0".Split('.');
       string[] installedAgentVersionArray = agentVersion.Split('.');
 
       int len;
@@ -173,20 +166,20 @@ namespace Patch
       {
         if (maxVersion == minVersionw)
         {
-          message = string.Format(versionEqual, _MaxAgentVersion);
+          message = string.Format(versionEqual, BuildArgument.AgentMaxVersion);
         }
         else
         {
-          message = string.Format(versionOutRange, _MinAgentVersion, _MaxAgentVersion);
+          message = string.Format(versionOutRange, BuildArgument.AgentMinVersion, BuildArgument.AgentMaxVersion);
         }
       }
       else if (hasMaxVersion)
       {
-        message = string.Format(versionSmall, _MaxAgentVersion);
+        message = string.Format(versionSmall, BuildArgument.AgentMaxVersion);
       }
       else if (hasMinVersion)
       {
-        message = string.Format(versionLarge, _MinAgentVersion);
+        message = string.Format(versionLarge, BuildArgument.AgentMinVersion);
       }
 
       PatchLog.Log(message);
@@ -206,9 +199,6 @@ namespace Patch
       PatchLog.Log("Execute Action CheckPatchVersion");
       try
       {
-        string _PatchVersion = "26.11.27.2";
-        string dependPatchVersBakup = "";
-
         string iniFile = string.Format("{0}\\{1}", installFolder, Constant.PatchIniFile);
         string installedPatchVersion = IniHelper.GetValue(Constant.PatchIniDefaultSection, Constant.PatchVersion, "0.0.0.0", iniFile);
 
@@ -216,7 +206,7 @@ namespace Patch
         string hisVersion = IniHelper.GetValue(Constant.PatchIniHistorySection, Constant.PatchVersion, "", iniFile);
 
         // Whole entries of the ";"-joined history that SetPatchVersion writes.
-        if (new List<string>(hisVersion.Split(';')).Contains(_PatchVersion))
+        if (new List<string>(hisVersion.Split(';')).Contains(BuildArgument.PatchVersion))
         {
           string message = string.Format(dict["PatchAlreadyAppliedMsg"].ToString());
           MessageBox.Show(message);
@@ -225,11 +215,11 @@ namespace Patch
         }
 
         // patch depends a/more version(s)
-        if (!String.IsNullOrEmpty(dependPatchVersBakup))
+        if (!String.IsNullOrEmpty(BuildArgument.PatchDependVersion))
         {
           // Entries are ";"-separated and must match the recorded version exactly. Only the first
           // entry is named in the message.
-          string[] dependversions = dependPatchVersBakup.Split(';');
+          string[] dependversions = BuildArgument.PatchDependVersion.Split(';');
           List<string> versions = new List<string>(dependversions);
 
           if (!versions.Contains(installedPatchVersion))

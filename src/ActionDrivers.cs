@@ -59,9 +59,8 @@ namespace Patch
         bool noAipTrackDriver = String.IsNullOrEmpty(aipTrackDriver);
         bool noVmsDriver = String.IsNullOrEmpty(vmsDriver);
 
-        string productRegistryPath = @"SOFTWARE\Melnonia\ActiveImage Protector";
         PatchLog.Log("Execute Action InstallUpgradeDriver");
-        ret = Drivers.InstallUpgradeDrivers(productRegistryPath, isWin64, !noAbyTrackDriver, !noAipTrackDriver, !noAip2Driver, !noVmsDriver);
+        ret = Drivers.InstallUpgradeDrivers(BuildArgument.ProductRegistry, isWin64, !noAbyTrackDriver, !noAipTrackDriver, !noAip2Driver, !noVmsDriver);
       }
       catch (Exception e)
       {

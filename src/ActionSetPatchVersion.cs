@@ -12,15 +12,14 @@ namespace Patch
     public static ActionResult SetPatchVersion()
     {
       PatchLog.Log("Execute Action SetPatchVersion");
-      string _PatchVersion = "26.11.27.2";
       string iniFile = string.Format("{0}\\{1}", installFolder, Constant.PatchIniFile);
 
       PatchLog.Log("Execute Action SetPatchVersion: update the patch verion in default section of patch.ini file");
-      IniHelper.SetValue(Constant.PatchIniDefaultSection, Constant.PatchVersion, _PatchVersion, iniFile);
+      IniHelper.SetValue(Constant.PatchIniDefaultSection, Constant.PatchVersion, BuildArgument.PatchVersion, iniFile);
 
       string hisVersion = IniHelper.GetValue(Constant.PatchIniHistorySection, Constant.PatchVersion, "", iniFile);
       // With an empty history the list holds just this version, with no separator.
-      string chVersions = hisVersion == "" ? _PatchVersion : _PatchVersion + ";" + hisVersion;
+      string chVersions = hisVersion == "" ? BuildArgument.PatchVersion : BuildArgument.PatchVersion + ";" + hisVersion;
 
       IniHelper.SetValue(Constant.PatchIniHistorySection, Constant.PatchVersion, chVersions, iniFile);
       return ActionResult.Success;

@@ -7,24 +7,23 @@ namespace Patch
   public partial class Actions
   {
     /// <summary>
-    /// Logs the fixed build settings only. The same literals appear separately in the version
-    /// checks, SetPatchVersion, init and App, so a change must be made in every place.
+    /// Logs the fixed build settings only.
     /// </summary>
     public static void LogBuildArguments()
     {
-      PatchLog.Log(string.Format("The \"BuildArgument.PlatformX64Only\" configuration is \"{0}\"", true));
-      PatchLog.Log(string.Format("The \"BuildArgument.ProductRegistry\" configuration is \"{0}\"", @"SOFTWARE\Melnonia\ActiveImage Protector"));
-      PatchLog.Log(string.Format("The \"BuildArgument.ProductName\" configuration is \"{0}\"", "ActiveImage Protector 2022"));
-      PatchLog.Log(string.Format("The \"BuildArgument.ProductMinVersion\" configuration is \"{0}\"", "7.8.2.10540"));
-      PatchLog.Log(string.Format("The \"BuildArgument.ProductMaxVersion\" configuration is \"{0}\"", "7.8.2.10540"));
-      PatchLog.Log(string.Format("The \"BuildArgument.AgentName configuration\" is \"{0}\"", "AipService.exe"));
-      PatchLog.Log(string.Format("The \"BuildArgument.AgentMinVersion\" configuration is \"{0}\"", "7.8.2.10540"));
-      PatchLog.Log(string.Format("The \"BuildArgument.AgentMaxVersion\" configuration is \"{0}\"", "7.8.2.10540"));
-      PatchLog.Log(string.Format("The \"BuildArgument.PatchVersion\" configuration is \"{0}\"", "26.11.27.2"));
-      PatchLog.Log(string.Format("The \"BuildArgument.PatchDependVersion\" configuration is \"{0}\"", ""));
-      PatchLog.Log(string.Format("The \"BuildArgument.PatchName\" configuration is \"{0}\"", "ActiveImage Protector 2022 Patch"));
-      PatchLog.Log(string.Format("The \"BuildArgument.RebootPC\" configuration is \"{0}\"", false));
-      PatchLog.Log(string.Format("The \"BuildArgument.UpdatePatchIni\" configuration is \"{0}\"", true));
+      PatchLog.Log(string.Format("The \"BuildArgument.PlatformX64Only\" configuration is \"{0}\"", BuildArgument.PlatformX64Only));
+      PatchLog.Log(string.Format("The \"BuildArgument.ProductRegistry\" configuration is \"{0}\"", BuildArgument.ProductRegistry));
+      PatchLog.Log(string.Format("The \"BuildArgument.ProductName\" configuration is \"{0}\"", BuildArgument.ProductName));
+      PatchLog.Log(string.Format("The \"BuildArgument.ProductMinVersion\" configuration is \"{0}\"", BuildArgument.ProductMinVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.ProductMaxVersion\" configuration is \"{0}\"", BuildArgument.ProductMaxVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.AgentName configuration\" is \"{0}\"", BuildArgument.AgentName));
+      PatchLog.Log(string.Format("The \"BuildArgument.AgentMinVersion\" configuration is \"{0}\"", BuildArgument.AgentMinVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.AgentMaxVersion\" configuration is \"{0}\"", BuildArgument.AgentMaxVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.PatchVersion\" configuration is \"{0}\"", BuildArgument.PatchVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.PatchDependVersion\" configuration is \"{0}\"", BuildArgument.PatchDependVersion));
+      PatchLog.Log(string.Format("The \"BuildArgument.PatchName\" configuration is \"{0}\"", BuildArgument.PatchName));
+      PatchLog.Log(string.Format("The \"BuildArgument.RebootPC\" configuration is \"{0}\"", BuildArgument.RebootPC));
+      PatchLog.Log(string.Format("The \"BuildArgument.UpdatePatchIni\" configuration is \"{0}\"", BuildArgument.UpdatePatchIni));
     }
 
     private static int VersionCompare(string version1, string version2)

@@ -29,8 +29,8 @@ namespace Patch
     {
       PatchLog.Log("Execute Action initialization");
 
-      installFolder = RegistryHelper.ReadKeyValue(@"SOFTWARE\Melnonia\ActiveImage Protector", "InstallLocation");
-      displayVersion = RegistryHelper.ReadKeyValue(@"SOFTWARE\Melnonia\ActiveImage Protector", "DisplayVersion");
+      installFolder = RegistryHelper.ReadKeyValue(BuildArgument.ProductRegistry, "InstallLocation");
+      displayVersion = RegistryHelper.ReadKeyValue(BuildArgument.ProductRegistry, "DisplayVersion");
       abyTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AbyTrackDriverRegistry, "Type");
       aipTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AipTrackDriverRegistry, "Type");
       aip2Driver = RegistryHelper.ReadKeyValue(Constants.Constant.Aip2DriverRegistry, "Type");
@@ -39,10 +39,9 @@ namespace Patch
       // The drivers follow Windows' architecture, not this process's.
       isWin64 = Environment.Is64BitOperatingSystem;
 
-      string agentName = "AipService.exe";
-      if (!String.IsNullOrEmpty(agentName) && !String.IsNullOrEmpty(installFolder))
+      if (!String.IsNullOrEmpty(BuildArgument.AgentName) && !String.IsNullOrEmpty(installFolder))
       {
-        string agentFile = string.Format("{0}\\{1}", installFolder, agentName);
+        string agentFile = string.Format("{0}\\{1}", installFolder, BuildArgument.AgentName);
         if (!File.Exists(agentFile))
         {
           PatchLog.Log(string.Format("The product agent file {0} is not exsit", agentFile));
@@ -68,7 +67,7 @@ namespace Patch
       deleteFiles = new List<string>();
       deleteFolders = new List<string>();
 
-      TmpFilesHelper.SetProduct("ActiveImage Protector 2022", installFolder);
+      TmpFilesHelper.SetProduct(BuildArgument.ProductName, installFolder);
       // Clears temp leftovers before any action copies or extracts into the temp folder.
       TmpFilesHelper.DeleteTmpDir();
     }

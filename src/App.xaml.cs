@@ -15,7 +15,7 @@ namespace Patch
 
     private Mutex _singleInstanceMutex = null;
     private const string MutexName = "PatchGUI_SingleInstanceMutex";
-    private static string PatchName = string.Format("{0} Patch {1}", "ActiveImage Protector 2022", "26.11.27.2");
+    private static string PatchName = string.Format("{0} Patch {1}", BuildArgument.ProductName, BuildArgument.PatchVersion);
 
     #endregion
 

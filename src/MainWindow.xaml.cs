@@ -22,7 +22,7 @@ namespace Patch
         private void init()
         {
             // The title text is built from two fixed strings and shown again in the product label.
-            this.Title = string.Format("{0} Patch {1}", "ActiveImage Protector 2022", "26.11.27.2");
+            this.Title = string.Format("{0} Patch {1}", BuildArgument.ProductName, BuildArgument.PatchVersion);
             productNameLbl.Content = this.Title;
             MessageLbl.Content = string.Empty;
         }
