@@ -208,7 +208,7 @@ namespace Patch
         // Whole entries of the ";"-joined history that SetPatchVersion writes.
         if (new List<string>(hisVersion.Split(';')).Contains(BuildArgument.PatchVersion))
         {
-          string message = string.Format(dict["PatchAlreadyAppliedMsg"].ToString());
+          string message = dict["PatchAlreadyAppliedMsg"].ToString();
           MessageBox.Show(message);
           PatchLog.Log(message);
           throw new Exception(message);

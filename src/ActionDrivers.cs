@@ -75,7 +75,7 @@ namespace Patch
       // RequireRestoreException is thrown.
       if (!ret)
       {
-        string errorMessage = string.Format("Execute Action InstallUpgradeDriver failed!");
+        string errorMessage = "Execute Action InstallUpgradeDriver failed!";
 
         PatchLog.Log(errorMessage);
         SuccessFailureHelper.WriteResult(SuccessFailureHelper.INSTALL_UPGRADE_DRIVER_ERROR_CODE, errorMessage);

@@ -30,7 +30,7 @@ namespace Patch
         string tmpExtractPath = tmpFilePath.Replace(Path.GetFileName(tmpFilePath), Path.GetFileNameWithoutExtension(tmpFilePath));
         string tmpCopiesPath = Path.Combine(TmpFilesHelper.GetTmpFilesPath(), Constants.Constant.PatchCopiesDir);
 
-        PatchLog.Log(string.Format("Execute Action ExtractFiles: Handle patch files base on system os bit"));
+        PatchLog.Log("Execute Action ExtractFiles: Handle patch files base on system os bit");
         // Removing an existing copies folder keeps files from an earlier run out of this install
         // set.
         if (Directory.Exists(tmpCopiesPath))

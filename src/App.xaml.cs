@@ -34,13 +34,13 @@ namespace Patch
         return;
       }
       AipLogHelper.LogWithTime(string.Format("The patch '{0}' is starting up ...", PatchName));
-      AipLogHelper.LogWithTime(String.Format("The patch loading related resources..."));
+      AipLogHelper.LogWithTime("The patch loading related resources...");
       // Resources load before arguments are read and before any window or install starts.
       ResourceDll.LoadResourceDll();
 
       ReadCommandArgs(e);
 
-      AipLogHelper.LogWithTime(String.Format("The patch ready for installation."));
+      AipLogHelper.LogWithTime("The patch ready for installation.");
 
       // Silent mode runs the installation directly, with no main window.
       if (CommandValue.SilentMode)

@@ -22,8 +22,7 @@ namespace Patch
         {
             // Culture names use a hyphen while the language files use an underscore, e.g. "ja-JP"
             // becomes "ja_JP".
-            string locale = CultureInfo.CurrentCulture.Name.Replace('-', '_');
-            return locale;
+            return CultureInfo.CurrentCulture.Name.Replace('-', '_');
         }
 
         public static ResourceDictionary GetResourceDict()

@@ -126,7 +126,7 @@ namespace Patch.Helpers
 
         public static void RebootPC()
         {
-            string cmd = string.Format("shutdown /r /t 0");
+            string cmd = "shutdown /r /t 0";
             RunCmd(cmd);
         }
 
@@ -138,7 +138,7 @@ namespace Patch.Helpers
 
         public static void ShutdownPC()
         {
-            string cmd = string.Format("shutdown /s /t 0");
+            string cmd = "shutdown /s /t 0";
             RunCmd(cmd);
         }
 

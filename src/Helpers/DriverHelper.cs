@@ -85,7 +85,7 @@ namespace Patch.Helpers
         {
             var function = dllInvokeHelper.Invoke("InstallMelnoniaDriver",
                 typeof(InstallMelnoniaDriverDelegate)) as InstallMelnoniaDriverDelegate;
-            return (int)function(
+            return function(
                 lpDriverName,
                 lpDriverDirectory,
                 dwDriverVersion, 
@@ -101,7 +101,7 @@ namespace Patch.Helpers
         {
             var function = dllInvokeHelper.Invoke("UnInstallMelnoniaDriver",
                 typeof(UnInstallMelnoniaDriverDelegate)) as UnInstallMelnoniaDriverDelegate;
-            return (int)function(
+            return function(
                 lpDriverDirectory,
                 lpDriverName
                 );
@@ -114,7 +114,7 @@ namespace Patch.Helpers
 
             // The second argument is a fixed 64-bit value passed as-is, and callers cannot choose
             // it.
-            return (int)function(
+            return function(
                 driverDirectory,
                 5629500036415488L
                 );
@@ -126,7 +126,7 @@ namespace Patch.Helpers
                 typeof(UnInstallMiniCBFSFltDriverDelegate)) as UnInstallMiniCBFSFltDriverDelegate;
 
             // Every call passes false for the native bIsUninstall flag.
-            return (int)function(
+            return function(
                 driverDirectory,
                 false
                 );

@@ -54,7 +54,7 @@ namespace Patch.Helpers
             {
                 File.Create(iniFilePath).Close();
             }
-            long result = WritePrivateProfileString(Section, Key, Value, iniFilePath);
+            int result = WritePrivateProfileString(Section, Key, Value, iniFilePath);
             if (result == 0)
             {
                 return false;
