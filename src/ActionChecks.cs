@@ -152,11 +152,11 @@ namespace Patch
       }
 
       string maxVersion = string.Join(".", maxAgentVersionArray);
-      string minVersionw = string.Join(".", minAgentVersionArray);
+      string minVersion = string.Join(".", minAgentVersionArray);
       string installedVersion = string.Join(".", installedAgentVersionArray);
 
       // Agent version vaild
-      if (String.Compare(installedVersion, minVersionw) >= 0 && String.Compare(installedVersion, maxVersion) <= 0)
+      if (String.Compare(installedVersion, minVersion) >= 0 && String.Compare(installedVersion, maxVersion) <= 0)
       {
         return ActionResult.Success;
       }
@@ -164,7 +164,7 @@ namespace Patch
       string message = "";
       if (hasMaxVersion && hasMinVersion)
       {
-        if (maxVersion == minVersionw)
+        if (maxVersion == minVersion)
         {
           message = string.Format(versionEqual, BuildArgument.AgentMaxVersion);
         }

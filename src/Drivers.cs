@@ -73,7 +73,7 @@ namespace Patch
         /// All four drivers are attempted even after one fails, and the result is true only if
         /// every attempted install returned 0.
         /// </summary>
-        public static bool InstallUpgradeDrivers(string productRegistry, bool bWin64, bool bAbyTrackExist, bool bAipTrackExist, bool bAip2Exist, bool bWMSExist)
+        public static bool InstallUpgradeDrivers(string productRegistry, bool bWin64, bool bAbyTrackExist, bool bAipTrackExist, bool bAip2Exist, bool bVMSExist)
         {
             bool abyTrackInstallRes = InstallUpgradeAbyTrackDriver(bWin64, bAbyTrackExist);
 
@@ -81,9 +81,9 @@ namespace Patch
 
             bool aip2Res = InstallUpgradeAip2Driver(productRegistry, bWin64, bAip2Exist);
 
-            bool wmsRes = InstallUpgradeVMSDriver(bWin64, bWMSExist);
+            bool vmsRes = InstallUpgradeVMSDriver(bWin64, bVMSExist);
 
-            return abyTrackInstallRes && aipTrackInstallRes && aip2Res && wmsRes;
+            return abyTrackInstallRes && aipTrackInstallRes && aip2Res && vmsRes;
         }
 
 
@@ -182,14 +182,14 @@ namespace Patch
             return true;
         }
 
-        private static bool InstallUpgradeVMSDriver(bool bWin64, bool bWMSExist)
+        private static bool InstallUpgradeVMSDriver(bool bWin64, bool bVMSExist)
         {
             string driverDir = GetDriverDirectory();
 
             if (Directory.Exists(Path.Combine(driverDir, VMS_DIR_NAME)))
             {
                 DriverHelper driver = GetDriverHelper(bWin64);
-                int installType = bWMSExist ? UPGRADE_INSTALL_TYPE : NEW_INSTALL_TYPE;
+                int installType = bVMSExist ? UPGRADE_INSTALL_TYPE : NEW_INSTALL_TYPE;
 
                 int installRes = driver.InstallMelnoniaDriver(VSTOR2_MNTAPI20_SHARED_DRIVER, driverDir, DRIVER_VERSION, installType);
                 return installRes == 0;

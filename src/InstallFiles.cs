@@ -50,11 +50,11 @@ namespace Patch
             }
             // Only top-level folders are checked here, so a new file inside an existing subfolder
             // is not listed.
-            foreach (DirectoryInfo folder2 in folder.GetDirectories())
+            foreach (DirectoryInfo subfolder in folder.GetDirectories())
             {
-                if (!Directory.Exists(Path.Combine(patchBackupDir, folder2.Name)))
+                if (!Directory.Exists(Path.Combine(patchBackupDir, subfolder.Name)))
                 {
-                    folders.Add(folder2.Name);
+                    folders.Add(subfolder.Name);
                 }
             }
         }
