@@ -20,7 +20,7 @@ namespace Patch
       try
       {
         // record the delete fail files list
-        List<string> failFlieList = new List<string>();
+        List<string> failFileList = new List<string>();
         string backupPath = Path.Combine(TmpFilesHelper.GetTmpFilesPath(), Constants.Constant.PatchBackupDir);
         // The list sits inside the copies folder, so ExtractFiles must run first.
         string deleteFileList = Path.Combine(Path.Combine(TmpFilesHelper.GetTmpFilesPath(), Constants.Constant.PatchCopiesDir), Constants.Constant.DeleteConfigFile);
@@ -61,7 +61,7 @@ namespace Patch
             catch (Exception e)
             {
               PatchLog.Log(string.Format("Execute Action BackupDeleteFiles: the file {0} can't not be moved, {1}", file, e.Message));
-              failFlieList.Add(Constants.Constant.FileFlag + ":" + file);
+              failFileList.Add(Constants.Constant.FileFlag + ":" + file);
             }
           }
           else if (delFile.StartsWith(Constant.FolderFlag))
@@ -82,16 +82,16 @@ namespace Patch
             catch (Exception e)
             {
               PatchLog.Log(string.Format("Execute Action BackupDeleteFiles: the folder {0} can't not be moved, {1}", folder, e.Message));
-              failFlieList.Add(Constants.Constant.FolderFlag + ":" + folder);
+              failFileList.Add(Constants.Constant.FolderFlag + ":" + folder);
               continue;
             }
           }
         }
 
         // if any file fail to be backup
-        if (failFlieList.Count > 0)
+        if (failFileList.Count > 0)
         {
-          File.WriteAllLines(deleteFileList, failFlieList.ToArray());
+          File.WriteAllLines(deleteFileList, failFileList.ToArray());
         }
         else
         {

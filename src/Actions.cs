@@ -34,7 +34,7 @@ namespace Patch
       abyTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AbyTrackDriverRegistry, "Type");
       aipTrackDriver = RegistryHelper.ReadKeyValue(Constants.Constant.AipTrackDriverRegistry, "Type");
       aip2Driver = RegistryHelper.ReadKeyValue(Constants.Constant.Aip2DriverRegistry, "Type");
-      vmsDriver = RegistryHelper.ReadKeyValue(Constants.Constant.VMSDirverRegistry, "Type");
+      vmsDriver = RegistryHelper.ReadKeyValue(Constants.Constant.VMSDriverRegistry, "Type");
       dict = Localization.GetResourceDict();
       // The drivers follow Windows' architecture, not this process's.
       isWin64 = Environment.Is64BitOperatingSystem;

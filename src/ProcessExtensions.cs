@@ -13,24 +13,24 @@ namespace Patch
         {
             var processName = Process.GetProcessById(pid).ProcessName;
             var processesByName = Process.GetProcessesByName(processName);
-            string processIndexdName = null;
+            string processIndexedName = null;
 
             for (var index = 0; index < processesByName.Length; index++)
             {
-                processIndexdName = index == 0 ? processName : processName + "#" + index;
+                processIndexedName = index == 0 ? processName : processName + "#" + index;
                 using (var processId = new PerformanceCounter("Process",
-                    "ID Process", processIndexdName))
+                    "ID Process", processIndexedName))
                 {
                     if ((int)processId.NextValue() == pid)
                     {
-                        return processIndexdName;
+                        return processIndexedName;
                     }
                 }
             }
 
             // If no instance matches, the last name tried is returned, which may belong to another
             // process.
-            return processIndexdName;
+            return processIndexedName;
         }
 
 

@@ -17,12 +17,12 @@ namespace Patch
             // Takes the simple name before the first comma and replaces dots with underscores,
             // because resource names cannot hold dots, e.g. "ICSharpCode.SharpZipLib, Version=..."
             // becomes "ICSharpCode_SharpZipLib".
-            string assembyName = args.Name.Contains(",") ? args.Name.Substring(0, args.Name.IndexOf(',')) : args.Name.Replace(".dll", "");
-            assembyName = assembyName.Replace(".", "_");
+            string assemblyName = args.Name.Contains(",") ? args.Name.Substring(0, args.Name.IndexOf(',')) : args.Name.Replace(".dll", "");
+            assemblyName = assemblyName.Replace(".", "_");
 
             // Satellite resource assemblies are not embedded, so they fall back to normal
             // resolution.
-            if (assembyName.EndsWith("_resources"))
+            if (assemblyName.EndsWith("_resources"))
             {
                 return null;
             }
@@ -32,7 +32,7 @@ namespace Patch
             var nameSpace = Assembly.GetEntryAssembly().GetTypes()[0].Namespace; //get the name of EntryType
 
             // An assembly that is not embedded is left to the runtime's other probing.
-            byte[] assemblyBytes = (byte[])new ResourceManager(nameSpace + ".Properties.Resources", Assembly.GetExecutingAssembly()).GetObject(assembyName);
+            byte[] assemblyBytes = (byte[])new ResourceManager(nameSpace + ".Properties.Resources", Assembly.GetExecutingAssembly()).GetObject(assemblyName);
             return assemblyBytes == null ? null : Assembly.Load(assemblyBytes);
 
         }

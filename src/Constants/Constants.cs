@@ -19,7 +19,7 @@ namespace Patch.Constants
         public static string AbyTrackDriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\AbyTrack";
         public static string Aip2DriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\aip2";
         public static string AipTrackDriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\AipTrack";
-        public static string VMSDirverRegistry = "SYSTEM\\CurrentControlSet\\Services\\vstor2-mntapi20-shared";
+        public static string VMSDriverRegistry = "SYSTEM\\CurrentControlSet\\Services\\vstor2-mntapi20-shared";
 
         // for temp file
         public static string TmpDirName = "Patch.Tmp";
